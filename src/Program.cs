@@ -4,6 +4,19 @@ using System.Text;
 
 namespace GeoDB_Display_and_Edit
 {
+    internal static class Program
+    {
+        [STAThread]
+        static void Main(string[] args)
+        {
+            ControlFile controlFile = new ControlFile(args[0]);
+            Application.EnableVisualStyles();
+            Form form = new Form() { Text = controlFile.ToString() };
+            form.Controls.Add(new DataGridView() { Dock = DockStyle.Fill, DataSource = MSAccessHelper.GetLocations(controlFile) });
+            form.Controls.Add(new DataGridView() { Dock = DockStyle.Top, DataSource = controlFile.DataTable });
+            Application.Run(form);
+        }
+    }
     public class ControlFile
     {
         private string User { get; set; } = string.Empty;
@@ -88,15 +101,14 @@ namespace GeoDB_Display_and_Edit
                 System.Data.DataRow row = table.NewRow();
                 row["User"] = User;
                 row["Country"] = Country;
-                // A To with no From is dropped here although Statement still filters on it;
-                // "AL:GA" is written for a range.
-                row["States"] = State.From.Length > 0
+                // A unit in use shows its bounds: "AL:GA" for a range, ":TX" for a To alone.
+                row["States"] = State.Use
                     ? State.From + (State.To.Length > 0 ? ":" + State.To : "")
                     : "";
-                row["Counties"] = County.From.Length > 0
+                row["Counties"] = County.Use
                     ? County.From + (County.To.Length > 0 ? ":" + County.To : "")
                     : "";
-                row["Cities"] = City.From.Length > 0
+                row["Cities"] = City.Use
                     ? City.From + (City.To.Length > 0 ? ":" + City.To : "")
                     : "";
                 table.Rows.Add(row);
